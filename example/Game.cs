@@ -123,8 +123,8 @@ public static class Game
 		return button;
 	}
 
-	public static T Find<T>(string name = null) where T : Component =>
-		Engine.Objects.Where(g => g.activeInHierarchy && (name == null || g.name == name)).Select(g => g.GetComponent<T>()).FirstOrDefault(c => c != null);
+	public static T Find<T>() where T : Component =>
+		Engine.Objects.Where(g => g.activeInHierarchy).Select(g => g.GetComponent<T>()).FirstOrDefault(c => c != null);
 
 	// Runs one command and returns what the scene shows after it.
 	public static string Run(string command)
@@ -152,11 +152,11 @@ public static class Game
 				if (target == null || words[0] == "touch" && bird == null)
 					return $"no active {(target == null ? words[1] : "Bird")}";
 				if (words[0] == "click")
-					target.GetComponent<Button>().onClick.Invoke();
+					target.GetComponent<Button>()?.onClick.Invoke();
 				if (words[0] == "press")
-					target.GetComponent<IPointerDownHandler>().OnPointerDown(new());
+					target.GetComponent<IPointerDownHandler>()?.OnPointerDown(new());
 				if (words[0] == "release")
-					target.GetComponent<IPointerUpHandler>().OnPointerUp(new());
+					target.GetComponent<IPointerUpHandler>()?.OnPointerUp(new());
 				if (words[0] == "touch")
 					Engine.Touch(bird, target.GetComponent<Collider2D>());
 				Play(1);

@@ -125,7 +125,7 @@ public class GameTests
 		Assert.Equal(-facing, enemy.localScale.x);
 
 		Game.Run("touch LineOfSight");
-		Assert.NotNull(Game.Find<Collider2D>("DeathZone"));
+		Assert.Contains(Engine.Objects, g => g.name == "DeathZone" && g.activeInHierarchy);
 		Assert.StartsWith("attack", enemy.GetComponent<AudioSource>().clip.name);
 		var gap = enemy.position.x - 2;
 		Game.Run("wait");
