@@ -10,10 +10,10 @@ public class MusicPlayer : MonoBehaviour
 	private void Start()
 	{
 		GetComponent<AudioSource> ().loop = true;
-		StartCoroutine (playEngineSound ());
+		StartCoroutine (PlayMusic ());
 	}
 
-	IEnumerator playEngineSound()
+	IEnumerator PlayMusic()
 	{
 		audio.clip = StartClip;
 		audio.Play ();
