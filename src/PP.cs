@@ -27,9 +27,8 @@ public static class PP
 	{
 		for (int i = 0; i < amounts.Length; i++)
 		{
-			int value =amounts [i];
 			// Adds to the saved totals rather than overwriting them.
-			SetPickup (i, GetPickup (i) + value);
+			SetPickup (i, GetPickup (i) + amounts [i]);
 		}
 	}
 }
