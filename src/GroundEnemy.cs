@@ -30,7 +30,7 @@ public class GroundEnemy : MonoBehaviour
 
 		// The first turn delay and the repeat interval are drawn separately, and the interval then
 		// stays fixed.
-		InvokeRepeating ("ChangeDir", UnityEngine.Random.Range (TurnTimeMin, TurnTimeMax), UnityEngine.Random.Range (TurnTimeMin, TurnTimeMax));
+		InvokeRepeating ("ChangeDir", Random.Range (TurnTimeMin, TurnTimeMax), Random.Range (TurnTimeMin, TurnTimeMax));
 	}
 
     public void Update()
